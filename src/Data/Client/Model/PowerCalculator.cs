@@ -1,19 +1,13 @@
-using ALNEVIO.RSProduction.Data.Collections;
 using ALNEVIO.RSProduction.Data.Dto.V2;
 using ALNEVIO.RSProduction.Data.Logic;
-using ALNEVIO.RSProduction.Framework.Collections;
-using ALNEVIO.RSProduction.Framework.Extensions;
 using ALNEVIO.RSProduction.Framework.Infrastructure;
-using ALNEVIO.RSProduction.Framework.UI.Extensions;
 using ALNEVIO.RSProduction.Framework.UI.Model;
-using ALNEVIO.RSProduction.Framework.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Deedle;
-using ALNEVIO.RSProduction.Data.Proxy;
 using ALNEVIO.RSProduction.Framework.DataLink;
 using System.Windows;
 
@@ -279,11 +273,11 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                     var kwhSerie = unitKwhSerie.Between(rsStopItem.IntervalStart, rsStopItem.IntervalEnd);
                     double kwhSum = kwhSerie.Sum();
                     // Series multiplication lines up by key, so only times where both a factor and
-                    // a reading exist are kept. The factors are not carried forward here, unlike
-                    // in the energy totals.
-                    var emissonSerie = co2efactorsSerie[producingUnitPowerDataSource.EnergyType] * kwhSerie;
+                    // a reading exist are kept. The factors are carried forward first, as in the
+                    // energy totals.
+                    var emissonSerie = co2efactorsSerie[producingUnitPowerDataSource.EnergyType].FillMissing(Direction.Forward) * kwhSerie;
                     double emissionSum = emissonSerie.Sum();
-                    var costSerie = priceSerie[producingUnitPowerDataSource.EnergyType] * kwhSerie;
+                    var costSerie = priceSerie[producingUnitPowerDataSource.EnergyType].FillMissing(Direction.Forward) * kwhSerie;
                     double costSum = costSerie.Sum();
 
                     // Sums over an empty or unaligned series can come out as NaN; those count as 0
@@ -313,10 +307,9 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                     Duration = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.Duration))
                 })).OrderByDescending<StopDataItem, double>((Func<StopDataItem, double>)(x => x.kWh)).ToList<StopDataItem>();
             }
-            // This reads StopData from the unit entries in data.ProducingUnitData, while the loop
-            // above filled the power-source entries, so it depends on those lists being set on the
-            // units.
-            this.data.TotalStopData = this.data.ProducingUnitData.SelectMany<ProducingUnitPowerData, StopDataItem>((Func<ProducingUnitPowerData, IEnumerable<StopDataItem>>)(g => g.StopData)).GroupBy<StopDataItem, string>((Func<StopDataItem, string>)(x => x.StopCodeName)).Select<IGrouping<string, StopDataItem>, StopDataItem>((Func<IGrouping<string, StopDataItem>, StopDataItem>)(x => new StopDataItem()
+            // The plant totals by reason are built from the power-source entries, whose StopData
+            // the loop above set.
+            this.data.TotalStopData = this.producingUnitPowerSourceData.SelectMany<ProducingUnitPowerData, StopDataItem>((Func<ProducingUnitPowerData, IEnumerable<StopDataItem>>)(g => g.StopData)).GroupBy<StopDataItem, string>((Func<StopDataItem, string>)(x => x.StopCodeName)).Select<IGrouping<string, StopDataItem>, StopDataItem>((Func<IGrouping<string, StopDataItem>, StopDataItem>)(x => new StopDataItem()
             {
                 StopCodeName = x.Key,
                 StopCodeColor = x.First<StopDataItem>().StopCodeColor,

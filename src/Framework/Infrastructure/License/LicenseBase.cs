@@ -1,0 +1,6 @@
+namespace ALNEVIO.RSProduction.Framework.Infrastructure.License
+{
+    public class LicenseBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using ALNEVIO.RSProduction.Framework.UI.Model;
+
+namespace ALNEVIO.RSProduction.Framework.Infrastructure
+{
+    public class RSEnvironment
+    {
+        public RSModel Model { get; set; }
+    }
+}
