@@ -85,7 +85,7 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
         /// Sums the values of each period, keyed at the period's start, and lays the sums
         /// uniformly over the periods from the first to the last.
         /// </summary>
-        private Series<DateTime, double> ResampleToTimePeriod2(Series<DateTime, double> serie, TimeSpan period, Lookup lookup)
+        private Series<DateTime, double> ResampleToTimePeriod(Series<DateTime, double> serie, TimeSpan period, Lookup lookup)
         {
             if (serie == null)
                 return null;

@@ -107,7 +107,7 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                 {
                     ProducingUnit = producingUnitData.First().ProducingUnit,
                     KiloWattHourValuesPerHour = ConvertToDataLogList(this
-                        .ResampleToTimePeriod2(kwhSerie, TimeSpan.FromHours(1), Lookup.Exact)),
+                        .ResampleToTimePeriod(kwhSerie, TimeSpan.FromHours(1), Lookup.Exact)),
                     WattHourThreshold = producingUnitWattHourThreshold,
                     WattThreshold = producingUnitWattThreshold,
                     MaxWatt = Math.Round(wattSerie.Max(), 2),
@@ -231,7 +231,7 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                 // below, and these conversions get the null as it is.
                 data.TotalWattHourValues = ConvertToDataLogList(totalSerie);
                 
-                data.TotalWattHourValuesPerHour = ConvertToDataLogList(this.ResampleToTimePeriod2(totalSerie, TimeSpan.FromHours(1), Lookup.Exact));
+                data.TotalWattHourValuesPerHour = ConvertToDataLogList(this.ResampleToTimePeriod(totalSerie, TimeSpan.FromHours(1), Lookup.Exact));
                 data.TotalWattValues = ConvertToDataLogList(totalSerieMax);
                 data.TotalCO2e = totalCo2e;
                 data.TotalCost = totalCost;
