@@ -256,7 +256,7 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                 double wasteKwh = 0.0;
                 double wasteCo2e = 0.0;
                 double wasteCost = 0.0;
-                List<RSStopItem> stopItemsInIntervalList = RSStopItem.GetRSStopItemsInIntervalList((object)producingUnitPowerDataSource.ProducingUnit, startDate, new DateTime?(endDate), 0, false, true, false, false, false);
+                List<RSStopItem> stopItemsInIntervalList = RSStopItem.GetRSStopItemsInIntervalList(producingUnitPowerDataSource.ProducingUnit, startDate, endDate, 0, false, true, false, false, false);
                 List<StopDataItem> stopDataItemList = new List<StopDataItem>();
                 var unitKwhSerie = CreateTimeSerie(producingUnitPowerDataSource.KiloWattHourValues);
                 foreach (RSStopItem rsStopItem in stopItemsInIntervalList)
@@ -297,27 +297,27 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                 producingUnitPowerDataSource.WasteTotalCO2e = wasteCo2e;
                 // Stops are merged by reason name, and the colour is taken from the first stop of
                 // each reason. The list is sorted by wasted kWh, largest first.
-                producingUnitPowerDataSource.StopData = stopDataItemList.GroupBy<StopDataItem, string>((Func<StopDataItem, string>)(x => x.StopCodeName)).Select<IGrouping<string, StopDataItem>, StopDataItem>((Func<IGrouping<string, StopDataItem>, StopDataItem>)(x => new StopDataItem()
+                producingUnitPowerDataSource.StopData = stopDataItemList.GroupBy(x => x.StopCodeName).Select(x => new StopDataItem()
                 {
                     StopCodeName = x.Key,
-                    StopCodeColor = x.First<StopDataItem>().StopCodeColor,
-                    kWh = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.kWh)),
-                    Cost = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.Cost)),
-                    Emisson = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.Emisson)),
-                    Duration = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.Duration))
-                })).OrderByDescending<StopDataItem, double>((Func<StopDataItem, double>)(x => x.kWh)).ToList<StopDataItem>();
+                    StopCodeColor = x.First().StopCodeColor,
+                    kWh = x.Sum(y => y.kWh),
+                    Cost = x.Sum(y => y.Cost),
+                    Emisson = x.Sum(y => y.Emisson),
+                    Duration = x.Sum(y => y.Duration)
+                }).OrderByDescending(x => x.kWh).ToList();
             }
             // The plant totals by reason are built from the power-source entries, whose StopData
             // the loop above set.
-            this.data.TotalStopData = this.producingUnitPowerSourceData.SelectMany<ProducingUnitPowerData, StopDataItem>((Func<ProducingUnitPowerData, IEnumerable<StopDataItem>>)(g => g.StopData)).GroupBy<StopDataItem, string>((Func<StopDataItem, string>)(x => x.StopCodeName)).Select<IGrouping<string, StopDataItem>, StopDataItem>((Func<IGrouping<string, StopDataItem>, StopDataItem>)(x => new StopDataItem()
+            this.data.TotalStopData = this.producingUnitPowerSourceData.SelectMany(g => g.StopData).GroupBy(x => x.StopCodeName).Select(x => new StopDataItem()
             {
                 StopCodeName = x.Key,
-                StopCodeColor = x.First<StopDataItem>().StopCodeColor,
-                kWh = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.kWh)),
-                Cost = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.Cost)),
-                Emisson = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.Emisson)),
-                Duration = x.Sum<StopDataItem>((Func<StopDataItem, double>)(y => y.Duration))
-            })).OrderByDescending<StopDataItem, double>((Func<StopDataItem, double>)(x => x.kWh)).ToList<StopDataItem>();
+                StopCodeColor = x.First().StopCodeColor,
+                kWh = x.Sum(y => y.kWh),
+                Cost = x.Sum(y => y.Cost),
+                Emisson = x.Sum(y => y.Emisson),
+                Duration = x.Sum(y => y.Duration)
+            }).OrderByDescending(x => x.kWh).ToList();
         }
     }
 
