@@ -23,7 +23,7 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
             double totalWattHourThreshold = 0.0;
             double totalWattThreshold = 0.0;
             Deedle.Series<DateTime, double> totalSerie = null;
-            Deedle.Series<DateTime, double> totalSerieMax = null;
+            Deedle.Series<DateTime, double> totalWattSerie = null;
 
             foreach (var producingUnitData in producingUnits)
             {
@@ -65,22 +65,22 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
 
                 var kwhSerie = SumColumns(kwh);
                 var wattSerie = SumColumns(watt);
-                var summedWatt = Deedle.Frame.CreateEmpty<DateTime, int>();
-                var priceColumn = new Series<DateTime, double>(new DateTime[] { }, new double[] { });
+                var kwhAndPrice = Deedle.Frame.CreateEmpty<DateTime, int>();
+                var costColumn = new Series<DateTime, double>(new DateTime[] { }, new double[] { });
 
 
-                var summedCo2 = Deedle.Frame.CreateEmpty<DateTime, int>();
+                var kwhAndCo2e = Deedle.Frame.CreateEmpty<DateTime, int>();
                 var co2Column = new Series<DateTime, double>(new DateTime[] { }, new double[] { });
                 try
                 {
-                    summedWatt = Frame.FromColumns(new List<Series<DateTime, double>>()
+                    kwhAndPrice = Frame.FromColumns(new List<Series<DateTime, double>>()
                     {
                          kwhSerie,
                          priceSerie[producingUnitData.First().EnergyType].FillMissing(Direction.Forward)
                     }).FillMissing(0.0);
 
                     // Cost per time slot is kWh times price: 2.5 kWh at 0.20 gives 0.50.
-                    priceColumn = summedWatt.GetColumn<double>(0) * summedWatt.GetColumn<double>(1);
+                    costColumn = kwhAndPrice.GetColumn<double>(0) * kwhAndPrice.GetColumn<double>(1);
                 }
                 catch (Exception e)
                 {
@@ -88,13 +88,13 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                 }
                 try
                 {
-                    summedCo2 = Frame.FromColumns(new List<Series<DateTime, double>>()
+                    kwhAndCo2e = Frame.FromColumns(new List<Series<DateTime, double>>()
                     {
                          kwhSerie,
                          co2efactorsSerie[producingUnitData.First().EnergyType].FillMissing(Direction.Forward)
                     }).FillMissing(0.0);
 
-                    co2Column = summedCo2.GetColumn<double>(0) * summedCo2.GetColumn<double>(1);
+                    co2Column = kwhAndCo2e.GetColumn<double>(0) * kwhAndCo2e.GetColumn<double>(1);
                 }
                 catch (Exception e)
                 {
@@ -124,7 +124,7 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                     subUnit.WattValues = ConvertToDataLogList(wattSerie);
 
                     subUnit.TotalkWh = Math.Round(kwhSerie.Sum(), 2);
-                    subUnit.TotalCost = Math.Round(priceColumn.Sum(), 2);
+                    subUnit.TotalCost = Math.Round(costColumn.Sum(), 2);
                     subUnit.TotalCO2e = Math.Round(co2Column.Sum(), 2);
                     subUnit.PowerSource = producingUnitData.Key;
                     subUnit.Name = environment.Model.GetItem(producingUnitData.Key).Caption;
@@ -213,10 +213,10 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                 else
                     totalSerie += kwhSerie;
 
-                if (totalSerieMax == null)
-                    totalSerieMax = wattSerie;
+                if (totalWattSerie == null)
+                    totalWattSerie = wattSerie;
                 else
-                    totalSerieMax += wattSerie;
+                    totalWattSerie += wattSerie;
             }
 
             // In unit mode only the list is sorted by caption. Plant totals are written in
@@ -232,13 +232,13 @@ namespace ALNEVIO.RSProduction.Data.Client.Model
                 data.TotalWattHourValues = ConvertToDataLogList(totalSerie);
                 
                 data.TotalWattHourValuesPerHour = ConvertToDataLogList(this.ResampleToTimePeriod(totalSerie, TimeSpan.FromHours(1), Lookup.Exact));
-                data.TotalWattValues = ConvertToDataLogList(totalSerieMax);
+                data.TotalWattValues = ConvertToDataLogList(totalWattSerie);
                 data.TotalCO2e = totalCo2e;
                 data.TotalCost = totalCost;
                 data.WattHourThreshold = totalWattHourThreshold;
                 data.WattThreshold = totalWattThreshold;
                 data.TotalkWh = totalKwh;
-                data.TotalMaxWatt = totalSerieMax == null ? 0 : Math.Round(totalSerieMax.Max(), 2);
+                data.TotalMaxWatt = totalWattSerie == null ? 0 : Math.Round(totalWattSerie.Max(), 2);
             }
 
 
